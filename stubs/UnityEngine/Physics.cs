@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		public float mass = 1f;
 		public float gravityScale = 1f;
+		public float drag;
 		public Vector2 velocity;
 		Vector2 Force;
 		bool Sleeping;
@@ -50,6 +51,7 @@ namespace UnityEngine
 				if (!Body.Sleeping)
 				{
 					Body.velocity += (Body.Force / Body.mass + new Vector2(0, -9.81f * Body.gravityScale)) * Delta;
+					Body.velocity = Body.velocity / (1f + Body.drag * Delta);
 					Body.transform.position += (Vector3)(Body.velocity * Delta);
 				}
 				Body.Force = new Vector2(0, 0);
