@@ -33,4 +33,12 @@ public class Projectile : MonoBehaviour {
 		}
 		IsTouchingGround = false;
 	}
+	
+	void OnTriggerStay2D(Collider2D coll)
+	{
+	    if (coll.gameObject.tag == "Ground")
+	    {
+	    	IsTouchingGround = true;
+	    }
+	}
 }
