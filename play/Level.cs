@@ -33,7 +33,8 @@ public static class Level
 		Ground.AddComponent<BoxCollider2D>();
 
 		GameObject CharacObj = Make("MainCharac", "Player", 0, 0.5f, 1);
-		CharacObj.AddComponent<Rigidbody2D>();
+		CharacObj.AddComponent<Rigidbody2D>().mass = 2;
+		CharacObj.rigidbody2D.gravityScale = 0.5f;
 		CharacObj.AddComponent<CircleCollider2D>();
 		CharacObj.AddComponent<Animator>();
 		Charac = CharacObj.AddComponent<MainCharac>();
