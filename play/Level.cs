@@ -56,6 +56,8 @@ public static class Level
 		Missions.Victory = new GameObject("Victory");
 		Missions.Death = new GameObject("Death");
 		Missions.BlueCave = new GameObject("BlueCave");
+		Missions.Victory.SetActive(false);
+		Missions.Death.SetActive(false);
 
 		Enemy Boss = MakeEnemy(0, 9, true, true);
 		Boss.Goal = new GameObject("Goal");
