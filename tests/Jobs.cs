@@ -66,6 +66,14 @@ public abstract class Game
 		Run(0.06f);
 	}
 
+	// Activates the stage, lets the character hang its chain, and hands back the weapon.
+	protected static Rigidbody2D ActivateStage(int StageIndex)
+	{
+		Level.Missions.Stages[StageIndex].Activate();
+		Run(0.04f);
+		return Tagged("Weapon")[0].rigidbody2D;
+	}
+
 	// Lays the object on the target before every step, so that they touch throughout.
 	protected static void Hold(Component Held, Component Target, float Seconds)
 	{
@@ -283,9 +291,7 @@ public class Jobs : Game
 	public void WeaponHitsCostThirtyEverySixTenthsUntilTheEnemyFallsAndGoes()
 	{
 		Enemy Chaser = Foe(0);
-		Level.Missions.Stages[0].Activate();
-		Run(0.04f);
-		Rigidbody2D Weapon = Tagged("Weapon")[0].rigidbody2D;
+		Rigidbody2D Weapon = ActivateStage(0);
 		Hold(Chaser, Weapon, 1.7f);
 		Assert.True(ColorOf(Chaser).g < 1);
 		Assert.Equal(1, ColorOf(Chaser).a);

@@ -114,9 +114,7 @@ public class Rules : Game
 	public void BossCannotBeHitInItsFirstTwoSeconds()
 	{
 		Enemy Boss = Foe(2);
-		Level.Missions.Stages[2].Activate();
-		Run(0.04f);
-		Rigidbody2D Weapon = Tagged("Weapon")[0].rigidbody2D;
+		Rigidbody2D Weapon = ActivateStage(2);
 		Hold(Boss, Weapon, 1.8f);
 		Assert.Equal(1, ColorOf(Boss).g);
 		Hold(Boss, Weapon, 0.5f);

@@ -175,26 +175,19 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
+	// Nothing is drawn here: a texture and a sprite are blank.
 	public class Texture2D : Object
 	{
-		public int width;
-		public int height;
-
 		public Texture2D(int width, int height)
 		{
-			this.width = width;
-			this.height = height;
 		}
 	}
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-		public Rect rect;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect };
+			return new Sprite();
 		}
 	}
 
