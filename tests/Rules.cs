@@ -37,7 +37,7 @@ public class Rules : Game
 		Run(0.04f);
 		Rigidbody2D FirstEnd = Tagged("Weapon").Single().rigidbody2D;
 		Pick(ItemType.MultiChain);
-		GameObject NewLink = GameObject.FindGameObjectsWithTag("Untagged").Last(O => O.name == "Chain_0");
+		GameObject NewLink = Tagged("Untagged").Last(O => O.name == "Chain_0");
 		Assert.Equal(FirstEnd, NewLink.GetComponent<DistanceJoint2D>().connectedBody);
 
 		ItemOf(ItemType.NewChain).DeactivateWhenPicked = false;
