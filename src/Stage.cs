@@ -34,7 +34,7 @@ public class Stage : MonoBehaviour {
 			IsComplete = true;
 		}
 		
-		if (CanAutofinish)
+		if (CanAutofinish && IsActive)
 		{
 			if (ActiveTime > AutofinishTime)
 			{

@@ -132,6 +132,12 @@ public class Jobs : Game
 		First.Enemies.ForEach(Object.Destroy);
 		Run(0.04f);
 		Assert.True(First.IsComplete);
+
+		Run(16);
+		Level.Missions.Stages[1].Enemies.ForEach(Object.Destroy);
+		Run(5.5f);
+		Assert.True(Level.Missions.Stages[2].IsActive);
+		Assert.False(Level.Missions.Stages[2].IsComplete);
 	}
 
 	[Fact]

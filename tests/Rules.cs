@@ -135,6 +135,8 @@ public class Rules : Game
 	public void StageWithoutAutofinishWaitsForItsEnemies()
 	{
 		Level.Missions.Stages[1].CanAutofinish = false;
+		Level.Missions.Stages[1].Activate();
+		Level.Missions.Stages[2].Activate();
 		Run(20.5f);
 		Assert.False(Level.Missions.Stages[1].IsComplete);
 		Assert.True(Level.Missions.Stages[2].IsComplete);
