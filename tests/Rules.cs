@@ -78,7 +78,7 @@ public class Rules : Game
 		ItemOf(ItemType.NewChain).DeactivateWhenPicked = false;
 		Pick(ItemType.NewChain);
 		Run(0.5f);
-		for (int i = 0; i < 5 && Charac.rigidbody2D.velocity.y < 1; ++i)
+		for (int i = 0; i < 25 && Charac.rigidbody2D.velocity.y < 1; ++i)
 		{
 			Run(0.02f, KeyCode.UpArrow);
 		}
