@@ -315,8 +315,6 @@ public class MainCharac : MonoBehaviour {
 		}
 		if (LastSpaceTime < DashSpaceTime)
 		{
-			float DashStrengh = LastSpaceTime/DashSpaceTime;
-			float DashFreq = DashStrengh*Mathf.PI*2f;
 			Vector2 ToAdd = DashDirection;
 			ToAdd.Normalize();
 			
