@@ -222,12 +222,12 @@ public class Enemy : MonoBehaviour {
 		}
 		
 		Color CurCol = Color.white;
-		float CharacLifePercAlter = 1f - Life/TotalLife;
+		float LifePercAlter = 1f - Life/TotalLife;
 		Color Target = new Color(1f, 0f, 0f);
 		CurCol = Color.Lerp(CurCol, Target, 1f - Life/TotalLife);
 		if (TouchedTime < AnimTime)
 		{
-			CurCol = Color.Lerp(Color.white, Target, Mathf.Clamp01(Mathf.Sin(TouchedTime/AnimTime*Mathf.PI*4f)*0.5f + CharacLifePercAlter));
+			CurCol = Color.Lerp(Color.white, Target, Mathf.Clamp01(Mathf.Sin(TouchedTime/AnimTime*Mathf.PI*4f)*0.5f + LifePercAlter));
 		}
 		
 		if (IsBoss)
